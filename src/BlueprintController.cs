@@ -72,6 +72,7 @@ namespace StrongerTogether
             {
                 if (interactable == this)
                 {
+                    colonyManager.RemoveInteractable(this);
                     Destroy(gameObject);
                     return;
                 }

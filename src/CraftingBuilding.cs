@@ -46,8 +46,10 @@ namespace StrongerTogether
 
             bool hasMaterial = storage.HasItem(requiredMaterial.item, requiredMaterial.count);
             // Only units with empty hands may craft here, so a tool is never replaced; the
-            // material is checked but not taken.
+            // material is taken when a unit takes the task.
             bool hasEquipped = aiUnit.GetComponent<Equipment>().EquippedTool == null;
+
+            if (hasMaterial && hasEquipped) storage.RemoveItem(requiredMaterial.item, requiredMaterial.count);
             
             return hasMaterial && hasEquipped;
         }

@@ -87,17 +87,13 @@ namespace StrongerTogether
         
         private ColonyUnitAI GetColonyUnitInRadius()
         {
-            // Only one collider in range is checked; if it does not belong to a worker, the enemy
-            // treats itself as having no target.
-            Collider2D col = Physics2D.OverlapCircle(transform.position, checkRadius);
-            if (col != null && col.TryGetComponent(out ColonyUnitAI aiUnit))
-            { 
-                return aiUnit;
-            }
-            else
+            // Every collider in range is checked, the enemy's own among them, and the first that
+            // belongs to a worker is the target.
+            foreach (Collider2D col in Physics2D.OverlapCircleAll(transform.position, checkRadius))
             {
-                return null;
+                if (col.TryGetComponent(out ColonyUnitAI aiUnit)) return aiUnit;
             }
+            return null;
         }
 
         private Vector2 GetRandomPos(float distance)
