@@ -79,7 +79,7 @@ namespace StrongerTogether.Tests
 
         /// <summary>
         /// Places a blueprint with its material given, waits for it to be built and marks the
-        /// building, so that a unit crafts there.
+        /// building for the workers.
         /// </summary>
         protected void BuildAndCraft(string key, string building, string material, int count, Vector3 spot)
         {
