@@ -46,7 +46,8 @@ namespace UnityEngine
         /// </summary>
         public static void Frame()
         {
-            foreach (Component component in Object.FindObjectsOfType<Component>().Where(c => !c.started))
+            Component[] live = Object.FindObjectsOfType<Component>();
+            foreach (Component component in live.Where(c => !c.started))
             {
                 component.started = true;
                 Send(component, "Start");
@@ -57,7 +58,7 @@ namespace UnityEngine
                 body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
             }
 
-            Component[] running = Object.FindObjectsOfType<Component>().Where(c => c.started).ToArray();
+            Component[] running = live.Where(c => c.started).ToArray();
             foreach (Component component in running) Send(component, "Update");
 
             foreach (Coroutine coroutine in coroutines.ToArray())
