@@ -24,6 +24,7 @@ namespace StrongerTogether
         public ItemStack Material => material;
 
         private Storage storage;
+        private bool isPaid;
 
         private void Awake()
         {
@@ -47,30 +48,33 @@ namespace StrongerTogether
         }
 
         /// <summary>
-        /// The material is taken from storage here, at the moment a unit pulls this task, so two
-        /// units cannot both spend the same stock on one plan.
+        /// The material is taken from storage here, at the moment a unit first pulls this task, so
+        /// two units cannot both spend the same stock on one plan, and a plan returned by a unit
+        /// that died is not paid for again.
         /// </summary>
         public override bool CanInteract(ColonyUnitAI aiUnit)
         {
             if (storage == null) return false;
+            if (isPaid) return true;
 
             bool hasMaterial = storage.HasItem(material.item, material.count);
 
             if (hasMaterial) storage.RemoveItem(material.item, material.count);
+            isPaid = hasMaterial;
 
             return hasMaterial;
         }
         
         /// <summary>
-        /// Destroys the plan only while it is still in the backlog, so a plan a unit has already
-        /// pulled and paid for is left alone.
+        /// Destroys the plan only while it is still in the backlog and unpaid, so a plan a unit has
+        /// already pulled and paid for is left alone.
         /// </summary>
         public void AttemptDestroySelf()
         {
             // Required to remove frozen blueprints
             foreach(Interactable interactable in colonyManager.BacklogInteractable)
             {
-                if (interactable == this)
+                if (interactable == this && !isPaid)
                 {
                     colonyManager.RemoveInteractable(this);
                     Destroy(gameObject);

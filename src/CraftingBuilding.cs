@@ -14,6 +14,7 @@ namespace StrongerTogether
         private ItemStack requiredMaterial;
 
         private Storage storage;
+        private bool isPaid;
 
         private void Awake()
         {
@@ -31,6 +32,7 @@ namespace StrongerTogether
                 {
                     // Give item to storage
                     storage.AddItem(craftedItem.item, craftedItem.count);
+                    isPaid = false;
                 }
             };
         }
@@ -44,12 +46,14 @@ namespace StrongerTogether
         {
             if (storage == null) return false;
 
-            bool hasMaterial = storage.HasItem(requiredMaterial.item, requiredMaterial.count);
+            bool hasMaterial = isPaid || storage.HasItem(requiredMaterial.item, requiredMaterial.count);
             // Only units with empty hands may craft here, so a tool is never replaced; the
-            // material is taken when a unit takes the task.
+            // material is taken when a unit first takes the task, and not again when a unit that
+            // died returns it.
             bool hasEquipped = aiUnit.GetComponent<Equipment>().EquippedTool == null;
 
-            if (hasMaterial && hasEquipped) storage.RemoveItem(requiredMaterial.item, requiredMaterial.count);
+            if (hasMaterial && hasEquipped && !isPaid) storage.RemoveItem(requiredMaterial.item, requiredMaterial.count);
+            isPaid = isPaid || (hasMaterial && hasEquipped);
             
             return hasMaterial && hasEquipped;
         }

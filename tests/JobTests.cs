@@ -155,7 +155,15 @@ namespace StrongerTogether.Tests
             Do("wait 0.02");
             Assert.Empty(Colony.BacklogInteractable);
             Assert.Equal(1, Stored("Sticks"));
+
+            // Its units die: the returned plan stays and the new unit doesn't pay for it again.
+            Give("Sticks", 2);
+            Do("key F", "wait 0.2", "key F");
+            Press("Mouse1", FreeSpots[0]);
+            Assert.Single(Colony.BacklogInteractable);
+            Colony.AddXP(Colony.MaxXP);
             Assert.True(Until(() => Find("Axe Crafter") != null));
+            Assert.Equal(3, Stored("Sticks"));
             Assert.Equal(FreeSpots[0], Find("Axe Crafter").transform.position);
             Assert.Null(Find("Axe Crafter Plan"));
         }
@@ -166,10 +174,17 @@ namespace StrongerTogether.Tests
             Give("Sticks", 1);
             BuildAndCraft("Alpha1", "Axe Crafter", "Sticks", 2, FreeSpots[0]);
 
+            // Its crafter dies at work: the new units don't pay for the returned task again.
+            Assert.True(Until(() => Stored("Sticks") == 0));
+            Give("Sticks", 1);
+            Do("key F", "wait 0.2", "key F");
+            Colony.AddXP(Colony.MaxXP);
+            Colony.AddXP(Colony.MaxXP);
+
             Assert.True(Until(() => Find("Axe Crafter") == null));
             Vector3 hand = Holder("Axe").transform.position + new Vector3(0.3f, 0, 0);
             Assert.Contains($"Held Tool {hand} axe", Do("show"));
-            Assert.Equal(0, Stored("Sticks"));
+            Assert.Equal(1, Stored("Sticks"));
 
             Give("Wood", 1);
             Press("Mouse0", Find("Sawmill").transform.position);
