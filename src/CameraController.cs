@@ -75,10 +75,10 @@ namespace StrongerTogether
         {
             // Camera Movement
             Vector3 currentPos = transform.position;
-            Vector3 targetFromOppositePos = (Vector3)targetPos + new Vector3(0, 0, zOffset);
+            Vector3 targetCamPos = (Vector3)targetPos + new Vector3(0, 0, zOffset);
             // Eases toward the drag target over about smoothDamp seconds instead of snapping to
             // it.
-            transform.position = Vector3.SmoothDamp(currentPos, targetFromOppositePos, ref currentVelocity, smoothDamp);
+            transform.position = Vector3.SmoothDamp(currentPos, targetCamPos, ref currentVelocity, smoothDamp);
             
             // Viewport Clamp
             float xBoundsPos = Mathf.Clamp(transform.position.x, -bounds.x / 2, bounds.x / 2);

@@ -17,7 +17,7 @@ namespace StrongerTogether
         private List<BlueprintController> blueprintPrefabs;
         
         // Refs
-        private UIDocument UIDocument;
+        private UIDocument uiDocument;
         private ColonyManager colonyManager;
         private ProgressBar colonyUnitsProgressBar;
         private ScrollView resourceListScrollView;
@@ -27,11 +27,11 @@ namespace StrongerTogether
         private void Awake()
         {
             // Elements are looked up by name, so these names must match the UI document.
-            UIDocument = GetComponent<UIDocument>();
+            uiDocument = GetComponent<UIDocument>();
             colonyManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<ColonyManager>();
-            colonyUnitsProgressBar = UIDocument.rootVisualElement.Q<ProgressBar>("colony-units-progress-bar");
-            resourceListScrollView = UIDocument.rootVisualElement.Q<ScrollView>("resource-list-scroll-view");
-            blueprintScrollView = UIDocument.rootVisualElement.Q<ScrollView>("blueprint-scroll-view");
+            colonyUnitsProgressBar = uiDocument.rootVisualElement.Q<ProgressBar>("colony-units-progress-bar");
+            resourceListScrollView = uiDocument.rootVisualElement.Q<ScrollView>("resource-list-scroll-view");
+            blueprintScrollView = uiDocument.rootVisualElement.Q<ScrollView>("blueprint-scroll-view");
 
             SetupBlueprintInfo();
         }
@@ -49,21 +49,21 @@ namespace StrongerTogether
 
         public void TriggerVictory()
         {
-            UIDocument.rootVisualElement.Q<Label>("victory-title").visible = true;
+            uiDocument.rootVisualElement.Q<Label>("victory-title").visible = true;
         }
         
         private void SetupBlueprintInfo()
         {
             // Numbering starts at 1, so the first blueprint prefab is shown as key 1, the second
             // as key 2, and so on.
-            int addSuffix = 1;
+            int keyNumber = 1;
             foreach (BlueprintController blueprintPrefab in blueprintPrefabs)
             {
                 VisualElement infoElement = blueprintInfo.CloneTree();
                 
                 // Add instructions
-                infoElement.Q<Label>("instructions-label").text = $"Press {addSuffix} to place\n{blueprintPrefab.DisplayName}";
-                addSuffix++;
+                infoElement.Q<Label>("instructions-label").text = $"Press {keyNumber} to place\n{blueprintPrefab.DisplayName}";
+                keyNumber++;
                 
                 // Add icon
                 infoElement.Q<VisualElement>("blueprint-image").style.backgroundImage = new StyleBackground(blueprintPrefab.Icon);
