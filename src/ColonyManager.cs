@@ -76,10 +76,9 @@ namespace StrongerTogether
             {
                 if (!interactable.CanInteract(aiUnit)) continue;
 
-                Interactable result = interactable;
                 BacklogInteractable.Remove(interactable);
 
-                return result;
+                return interactable;
             }
             
             return null;

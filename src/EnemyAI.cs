@@ -98,14 +98,14 @@ namespace StrongerTogether
 
         private Vector2 GetRandomPos(float distance)
         {
-            // Min and max makes sure it doesn't go out of the viewport (which would play noone will appreciate)
+            // Min and max makes sure it doesn't go out of the viewport (which no one playing would appreciate)
             float xPos = Random.Range(transform.position.x - distance / 2, transform.position.x + distance / 2);
             float yPos = Random.Range(transform.position.y - distance / 2, transform.position.y + distance / 2);
             
-            float xBounds = Mathf.Clamp(xPos, -PATROL_BOUNDS.x / 2, PATROL_BOUNDS.x / 2);
+            xPos = Mathf.Clamp(xPos, -PATROL_BOUNDS.x / 2, PATROL_BOUNDS.x / 2);
             yPos = Mathf.Clamp(yPos, -PATROL_BOUNDS.y / 2, PATROL_BOUNDS.y / 2);
 
-            return new Vector2(xBounds, yPos);
+            return new Vector2(xPos, yPos);
         }
 
         /// <summary>

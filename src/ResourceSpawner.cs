@@ -62,7 +62,7 @@ namespace StrongerTogether {
             {
                 for(int i = 0; i < resource.count; i++)
                 {
-                    Vector2 randomPos = (Vector2)GetRandomPositionInBounds();
+                    Vector2 randomPos = GetRandomPositionInBounds();
                     AttemptPlace(randomPos, resource.collisionCheckRadius, resource.prefab);
                 }
             }
@@ -101,7 +101,7 @@ namespace StrongerTogether {
 
         private void OnDrawGizmosSelected()
         {
-            Gizmos.DrawWireCube(transform.position, (Vector3)spawnBounds);
+            Gizmos.DrawWireCube(transform.position, spawnBounds);
         }
     }
 }
