@@ -31,7 +31,7 @@ namespace StrongerTogether
             if(animator != null) animator.SetBool("IsMoving", rb.velocity.magnitude > 0);
             
             // Look towards facing direction
-            if (rb.velocity.x > 0) transform.rotation = Quaternion.Euler(0, 0, 0);
+            if (rb.velocity.x > 0) transform.rotation = Quaternion.identity;
             else if (rb.velocity.x < 0) transform.rotation = Quaternion.Euler(0, 180, 0);
         }
 
