@@ -52,8 +52,11 @@ namespace StrongerTogether
             // died returns it.
             bool hasEquipped = aiUnit.GetComponent<Equipment>().EquippedTool == null;
 
-            if (hasMaterial && hasEquipped && !isPaid) storage.RemoveItem(requiredMaterial.item, requiredMaterial.count);
-            isPaid = isPaid || (hasMaterial && hasEquipped);
+            if (hasMaterial && hasEquipped && !isPaid)
+            {
+                storage.RemoveItem(requiredMaterial.item, requiredMaterial.count);
+                isPaid = true;
+            }
             
             return hasMaterial && hasEquipped;
         }
